@@ -473,12 +473,13 @@ namespace PTtestDemo
         }
 
         /// <summary>
-        /// The first branch loads the file line by line into the send box, dropping the line
-        /// breaks. The second branch only records the path and sets SelectBinFile.
+        /// The first branch, for button_open_file, loads the file line by line into the send box,
+        /// dropping the line breaks. The second branch, for button_openfile, records the path in
+        /// filewayy for button_send_file_Click and sets SelectBinFile.
         /// </summary>
         private void button_open_file_Click(object sender, EventArgs e)
         {
-            if (button_open_file.Text == "打开文件")
+            if (sender == button_open_file && button_open_file.Text == "打开文件")
             {
                 //选择文件路径
                 OpenFileDialog openFileDialog = new OpenFileDialog();
@@ -513,6 +514,7 @@ namespace PTtestDemo
                     string file = openFileDialog.FileName;
                     StreamReader sr = new StreamReader(file);
                     label_filepath.Text = "文件路径:" + file;
+                    filewayy = file;
                     sr.Close();
                     SelectBinFile = true;
                 }
@@ -938,6 +940,9 @@ namespace PTtestDemo
 
                         }
 
+                        SendBmpData = senddata;
+                        sendWidth = send_width;
+                        sendHeight = send_height;
                         NewUsb.FindUSBPrinter();
                         /***CSL***/
                         SendData2USB("CLS\n");

@@ -645,11 +645,11 @@ namespace PTtestDemo
                 //验证是否输入PID或者VID
                 if (pid_txt.Length != 4)
                 {
-                    MessageBox.Show("VID请输入4位数字");
+                    MessageBox.Show("PID请输入4位数字");
                 }
                 else if (vid_txt.Length != 4)
                 {
-                    MessageBox.Show("PID请输入4位数字");
+                    MessageBox.Show("VID请输入4位数字");
                 }
                 else
                 {

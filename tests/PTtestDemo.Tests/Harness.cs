@@ -22,11 +22,37 @@ namespace PTtestDemo.Tests
     sealed class App : IDisposable
     {
         public readonly Form1 Form = new Form1();
+        /// <summary>The text of each message box and the type of each other dialog, closed as they open.</summary>
+        public readonly List<string> Dialogs = new List<string>();
+        /// <summary>The file that a file dialog chooses.</summary>
+        public string File;
+        readonly System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 50 };
+        readonly HashSet<Form> answered = new HashSet<Form>();
 
         public App()
         {
+            answer.Tick += Answer;
+            answer.Start();
             Form.Show();
             Pump();
+        }
+
+        void Answer(object sender, EventArgs e)
+        {
+            foreach (Form dialog in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                if (dialog == Form || !answered.Add(dialog))
+                    continue;
+                if (dialog.GetType().Name == "DialogForm")
+                {
+                    dialog.Controls.OfType<ComboBox>().First(box => box.GetType() == typeof(ComboBox) && box.DropDownStyle == ComboBoxStyle.DropDown).Text = File;
+                    dialog.Controls.OfType<Button>().First(button => button.Text == "Open").PerformClick();
+                    continue;
+                }
+                FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                Dialogs.Add(text != null ? (string)text.GetValue(dialog) : dialog.GetType().Name);
+                dialog.Close();
+            }
         }
 
         public T Get<T>(string name)
@@ -84,6 +110,28 @@ namespace PTtestDemo.Tests
             Text("ipAddressControl1", "127.0.0.1");
         }
 
+        /// <summary>A file made for the test, with the given bytes.</summary>
+        public static string TempFile(byte[] bytes, string extension = ".txt")
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
+            System.IO.File.WriteAllBytes(path, bytes);
+            return path;
+        }
+
+        /// <summary>A 10 x 3 white bitmap whose top left pixel is black.</summary>
+        public static string MadeBitmap()
+        {
+            string path = TempFile(new byte[0], ".bmp");
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(10, 3))
+            {
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                    graphics.Clear(System.Drawing.Color.White);
+                bitmap.SetPixel(0, 0, System.Drawing.Color.Black);
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+            return path;
+        }
+
         public static void Pump(int milliseconds = 0)
         {
             Stopwatch watch = Stopwatch.StartNew();
@@ -105,6 +153,7 @@ namespace PTtestDemo.Tests
 
         public void Dispose()
         {
+            answer.Stop();
             Form.Dispose();
         }
     }
@@ -118,8 +167,11 @@ namespace PTtestDemo.Tests
         readonly MemoryStream received = new MemoryStream();
         int connections;
 
+        TcpClient current;
+
         public LanPrinter()
         {
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
@@ -130,7 +182,7 @@ namespace PTtestDemo.Tests
             {
                 while (true)
                 {
-                    using (TcpClient client = listener.AcceptTcpClient())
+                    using (TcpClient client = current = listener.AcceptTcpClient())
                     {
                         Interlocked.Increment(ref connections);
                         NetworkStream stream = client.GetStream();
@@ -172,6 +224,7 @@ namespace PTtestDemo.Tests
         public void Dispose()
         {
             listener.Stop();
+            current?.Close();
         }
     }
 

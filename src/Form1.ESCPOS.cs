@@ -135,16 +135,13 @@ namespace PTtestDemo
         {
             if (shutdown && lanSocket != null)
                 ShutdownLongConnect();
-            if (lanSocket != null)
-            {
-                lanSocket.Close();
-                lanSocket = null;
-            }
-            if (serialPort != null)
-            {
-                serialPort.Close();
-                serialPort = null;
-            }
+            // The state reads close from another thread, so each handle is taken before it closes.
+            Socket socket = Interlocked.Exchange(ref lanSocket, null);
+            if (socket != null)
+                socket.Close();
+            SerialPort serial = Interlocked.Exchange(ref serialPort, null);
+            if (serial != null)
+                serial.Close();
             NewUsb.CloseUSBPort();
         }
 
@@ -228,8 +225,9 @@ namespace PTtestDemo
                 state.Stream.Write(state.Buffer, 0, count);
                 state.ReceiveDone.Set();
             }
-            catch (ObjectDisposedException)
+            catch (Exception e) when (e is ObjectDisposedException || e is SocketException)
             {
+                // The socket was closed when the search time ran out.
             }
         }
 

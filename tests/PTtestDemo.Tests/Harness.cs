@@ -60,12 +60,6 @@ namespace PTtestDemo.Tests
             return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(Form);
         }
 
-        public T Get<T>(string name, T value)
-        {
-            typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).SetValue(Form, value);
-            return value;
-        }
-
         /// <summary>Shows the panel and tab page that hold the control, as a person would open them.</summary>
         public T Show<T>(string name) where T : Control
         {

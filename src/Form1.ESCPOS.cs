@@ -169,12 +169,13 @@ namespace PTtestDemo
         }
 
         /// <summary>
-        /// The counting worker: while Is_Count, sends the send box over the open connection,
-        /// counts it in label_countNUM and pauses half a second.
+        /// The counting worker: sends the send box over the open connection, counts it in
+        /// label_countNUM and pauses half a second, again while Is_Count. The first round does not
+        /// wait for Is_Count, which button_begin_count_Click sets only after starting the thread.
         /// </summary>
         private void SetContinueTest()
         {
-            while (Is_Count)
+            do
             {
                 byte[] data = null;
                 Invoke(new delegateDisplay(() => data = check_sendbox_hex.Checked
@@ -184,7 +185,7 @@ namespace PTtestDemo
                 countNUM++;
                 Invoke(new delegateDisplay(() => label_countNUM.Text = Convert.ToString(countNUM)));
                 Thread.Sleep(500);
-            }
+            } while (Is_Count);
         }
 
         /// <summary>

@@ -145,8 +145,17 @@ namespace PTtestDemo.Tests
             return condition();
         }
 
+        /// <summary>Waits for the last state read, which closes the shared USB port when it ends.</summary>
+        public void AwaitStateRead()
+        {
+            System.Threading.Tasks.Task read = Get<System.Threading.Tasks.Task>("readIn");
+            Assert.True(read == null || Until(() => read.IsCompleted));
+            Pump(100);
+        }
+
         public void Dispose()
         {
+            AwaitStateRead();
             answer.Stop();
             Form.Dispose();
         }

@@ -137,7 +137,7 @@ namespace PTtestDemo.Tests
                 Label label = app.Get<Label>("label94_printer_state");
                 label.Text = "查询中";
                 app.Click("button51_printer_state");
-                App.Pump(1500);
+                app.AwaitStateRead();
                 Assert.Equal(shown, label.Text);
                 byte[] asked = tspl ? new byte[] { 0x1B, 0x21, 0x3F } : new byte[] { 0x10, 0x04, (byte)(query + 1) };
                 Assert.EndsWith(string.Join(" ", asked.Concat(asked).Select(b => b.ToString("X2"))),

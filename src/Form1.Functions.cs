@@ -19,7 +19,7 @@ namespace PTtestDemo
 
         /// <summary>
         /// Sends an 11-byte command whose last byte depends on the selection. The printer is closed
-        /// only inside a matched branch, so no selection leaves the connection open.
+        /// with no selection too.
         /// </summary>
         private void button_sensor_sensitive_Click(object sender, EventArgs e)
         {
@@ -37,6 +37,7 @@ namespace PTtestDemo
                     SendData_Printer(data);
                     Close_Printer();
                 }
+                Close_Printer();
             }
         }
 
@@ -56,6 +57,7 @@ namespace PTtestDemo
                     SendData_Printer(data);
                     Close_Printer();
                 }
+                Close_Printer();
             }
         }
 
@@ -76,11 +78,11 @@ namespace PTtestDemo
             byte[] sendbox_continuity2 = new byte[] { 0x53, 0x49, 0x5a, 0x45, 0x20, 0x38, 0x30, 0x20, 0x6d, 0x6d, 0x20, 0x2c, 0x20, 0x20, 0x38, 0x30, 0x20, 0x6d, 0x6d, 0x0a,
                                                     0x42, 0x4c, 0x49, 0x4e, 0x45, 0x20, 0x20, 0x32, 0x20, 0x6d, 0x6d, 0x20, 0x2c, 0x20, 0x30, 0x20, 0x6d, 0x6d, 0x0a,
                                                     0x43, 0x4c, 0x53, 0x0a};
-            byte[] sendbox_tear = new byte[] {0x53,0x45,0x54,0x20,0x54,0x45,0x41,0x52,0x20,0x4f,0x4e};
-            byte[] sendbox_cut = new byte[] { 0x53,0x45,0x54,0x20,0x43,0x55,0x54,0x54,0x45,0x52,0x20,0x42,0x41,0x54,0x43,0x48};
-            byte[] sendbox_peel = new byte[] { 0x53,0x45,0x54,0x20,0x50,0x45,0x45,0x4c,0x20,0x4f,0x4e };
-            byte[] sendbox_Ribbon = new byte[] { 0x53,0x45,0x54,0x20,0x52,0x49,0x42,0x42,0x4f,0x4e,0x20,0x4f,0x4e };
-            byte[] sendbox_Ribbon_ = new byte[] { 0x53,0x45,0x54,0x20,0x52,0x49,0x42,0x42,0x4f,0x4e,0x20,0x4f,0x46,0x46 };
+            byte[] sendbox_tear = new byte[] {0x53,0x45,0x54,0x20,0x54,0x45,0x41,0x52,0x20,0x4f,0x4e,0x0a};
+            byte[] sendbox_cut = new byte[] { 0x53,0x45,0x54,0x20,0x43,0x55,0x54,0x54,0x45,0x52,0x20,0x42,0x41,0x54,0x43,0x48,0x0a};
+            byte[] sendbox_peel = new byte[] { 0x53,0x45,0x54,0x20,0x50,0x45,0x45,0x4c,0x20,0x4f,0x4e,0x0a };
+            byte[] sendbox_Ribbon = new byte[] { 0x53,0x45,0x54,0x20,0x52,0x49,0x42,0x42,0x4f,0x4e,0x20,0x4f,0x4e,0x0a };
+            byte[] sendbox_Ribbon_ = new byte[] { 0x53,0x45,0x54,0x20,0x52,0x49,0x42,0x42,0x4f,0x4e,0x20,0x4f,0x46,0x46,0x0a };
             // These start empty, so an unselected paper type or mode still reaches
             // SendData_Printer as a zero-length array. Send_data3 is always empty.
             byte[] Send_data1 = new byte[] { };
@@ -204,8 +206,8 @@ namespace PTtestDemo
         }
 
         /// <summary>
-        /// Byte 8 carries the density. Selections 0 to 8 leave byte 9 as 0x00 and still send it,
-        /// while 9 to 14 fill both bytes 8 and 9.
+        /// Byte 8 carries the density. Selections 0 to 8 leave byte 9 empty, and the newline then
+        /// takes its place, while 9 to 14 fill both bytes 8 and 9.
         /// </summary>
         private void button_test_density_Click(object sender, EventArgs e)
         {
@@ -264,6 +266,11 @@ namespace PTtestDemo
                     sendbox[9] = 0x35;
                     break;
             }
+            if (sendbox[9] == 0x00)
+            {
+                sendbox[9] = 0x0a;
+                Array.Resize(ref sendbox, 10);
+            }
             if (Connect_Printer())
             {
                 SendData_Printer(sendbox);
@@ -292,8 +299,8 @@ namespace PTtestDemo
         }
 
         /// <summary>
-        /// The three commands differ only in their last byte. Any index other than 0 to 2 leaves
-        /// the printer open.
+        /// The three commands differ only in their last byte. Any index other than 0 to 2 sends
+        /// nothing.
         /// </summary>
         private void button_Wristband_sensitivity_Click(object sender, EventArgs e)
         {
@@ -317,6 +324,7 @@ namespace PTtestDemo
                     SendData_Printer(sendbox2);
                     Close_Printer();
                 }
+                Close_Printer();
             }
         }
 
@@ -339,6 +347,7 @@ namespace PTtestDemo
                     SendData_Printer(sendbox);
                     Close_Printer();
                 }
+                Close_Printer();
             }
         }
 
@@ -497,8 +506,9 @@ namespace PTtestDemo
                     string mytext;
                     while ((mytext = sr.ReadLine()) != null)
                     {
-                        textBox_input.AppendText(mytext);
+                        textBox_input.AppendText(mytext + "\r\n");
                     }
+                    sr.Close();
                 }
                 
             }
@@ -814,9 +824,9 @@ namespace PTtestDemo
         }
 
         /// <summary>
-        /// Loads a BMP, converts it to a 1-bit raster in which a cleared bit is a dark dot, and
-        /// sends it over USB as CLS / SIZE / BITMAP / data / PRINT. The same job goes once to the
-        /// port chosen by FindUSBPrinter and then again to every port that LinkUSB opens.
+        /// Loads a BMP or JPEG, converts it to a 1-bit raster in which a cleared bit is a dark dot,
+        /// and sends it over USB as CLS / SIZE / BITMAP / data / PRINT. The same job goes once to
+        /// the port chosen by FindUSBPrinter and then again to every port that LinkUSB opens.
         /// </summary>
         private void button25_Click_1(object sender, EventArgs e)
         {
@@ -844,7 +854,7 @@ namespace PTtestDemo
                 byte bmpheadlen = bitmapdata[28];
 
                 //检查文件格式
-                if ((bitmapdata[0] != 0x42 || (bitmapdata[1] != 0x4d)))
+                if ((bitmapdata[0] != 0x42 || (bitmapdata[1] != 0x4d)) && (bitmapdata[0] != 0xff || bitmapdata[1] != 0xd8))
                 {
                     MessageBox.Show("文件不支持");
                 }
@@ -888,7 +898,7 @@ namespace PTtestDemo
                         double USingleTotal = 0;
                         double VSingleTotal = 0;
                         double SingleTotal = 0;
-                        double TotalNum = (double)(send_width * send_height);
+                        double TotalNum = (double)(img.Width * img.Height);
                         byte[] bmpbuffer = new byte[(send_width * send_height) / 8];
                         int ScaleCodeU;
                         int ScaleCodeV;
@@ -900,9 +910,8 @@ namespace PTtestDemo
                         byte Orign;
                         byte P;
                         #region 
-                        // The first pass sums channel values over every real pixel. The averages
-                        // are then taken over the padded area in TotalNum, so padding pulls the
-                        // averages down.
+                        // The first pass sums channel values over every real pixel, and the
+                        // averages are taken over the same pixels in TotalNum.
                         for (int x = 0; x < img.Width; x++)
                         {
                             int U = 0;
@@ -939,6 +948,8 @@ namespace PTtestDemo
                             }
 
                         }
+                        bitImg.Dispose();
+                        img.Dispose();
 
                         SendBmpData = senddata;
                         sendWidth = send_width;
@@ -979,10 +990,12 @@ namespace PTtestDemo
         /// <summary>
         /// Reprints the stored raster in SendBmpData with the stored sendWidth and sendHeight.
         /// Those three values must describe the same image, or the BITMAP header will not match the
-        /// data length.
+        /// data length. Nothing is sent before a bitmap was printed.
         /// </summary>
         private void button26_Click_1(object sender, EventArgs e)
         {
+            if (SendBmpData == null)
+                return;
             NewUsb.FindUSBPrinter();
             for (int nUsbSerch = 0; nUsbSerch < NewUsb.USBPortCount; nUsbSerch++)
             {
@@ -1023,13 +1036,13 @@ namespace PTtestDemo
             byte[] d1 = new byte[2] { 0x1c, 0x71 };
             byte[] d2 = new byte[1];
             int x = System.Convert.ToInt32(textBox_PrintLogos.Text);
-            d2[0] = System.Convert.ToByte(x);
             if (x > 254)
             {
                 MessageBox.Show("The vaule cannot over 254.", "error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             }
             else
             {
+                d2[0] = System.Convert.ToByte(x);
                 openFileDialog1.InitialDirectory = System.Windows.Forms.Application.StartupPath;
                 openFileDialog1.Filter = "bitmap|*.bmp|jpg|*.jpg|png|*.png|all|*.*";
                 openFileDialog1.RestoreDirectory = true;

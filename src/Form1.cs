@@ -236,13 +236,13 @@ namespace PTtestDemo
                     label_filename1.Text = "文件名：" + Path.GetFileName(file.FileName);
 
                     // The StreamReader uses its default encoding detection. ReadLine removes line
-                    // breaks, so the lines are joined with no separator between them.
+                    // breaks, so each line is given back its CR LF.
                     using (StreamReader reader = new StreamReader(stringFileName))//定义StreamReader对象用于读取每行字符
                     {
                         string str;
                         while ((str = reader.ReadLine()) != null)
                         {
-                            textBox_sendtxt.AppendText(str);
+                            textBox_sendtxt.AppendText(str + "\r\n");
                         }
                     }
                 }
@@ -502,6 +502,7 @@ namespace PTtestDemo
                     groupBox_udp_setting_fm1.Visible = false;
                     label86_demo.Text = "当前工具模式为：TSPL（条码）";
                 }
+                Close_Printer();
             }
 
             // The status display is reset in every case, because the state shown before the switch
@@ -547,8 +548,8 @@ namespace PTtestDemo
 
         /// <summary>
         /// The last byte, at index 10, holds the selected black mark option, 0 to 7. Each branch
-        /// sends and closes on its own. A selection outside 0 to 7 sends nothing and leaves the
-        /// connection open.
+        /// sends and closes on its own. A selection outside 0 to 7 sends nothing and closes the
+        /// connection.
         /// </summary>
         private void button36_Click_1(object sender, EventArgs e)
         {
@@ -603,7 +604,7 @@ namespace PTtestDemo
                     SendData_Printer(black_paragraph);
                     Close_Printer();
                 }
-
+                Close_Printer();
             }
         }
 
@@ -646,10 +647,12 @@ namespace PTtestDemo
                 if (pid_txt.Length != 4)
                 {
                     MessageBox.Show("PID请输入4位数字");
+                    Close_Printer();
                 }
                 else if (vid_txt.Length != 4)
                 {
                     MessageBox.Show("VID请输入4位数字");
+                    Close_Printer();
                 }
                 else
                 {
@@ -714,6 +717,7 @@ namespace PTtestDemo
                     }
                     SendData_Printer(temp4);
                     SendData_Printer(newpin_1);
+                    Close_Printer();
                 }
 
             }
@@ -787,6 +791,7 @@ namespace PTtestDemo
                     groupBox_udp_setting_fm1.Visible = true;
                     label86_demo.Text = "当前工具模式为：ESC（票据）";
                 }
+                Close_Printer();
             }
 
             label94_printer_state.Text = "未知";

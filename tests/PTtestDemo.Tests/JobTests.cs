@@ -96,7 +96,7 @@ namespace PTtestDemo.Tests
                 app.Check("radioButton_BLINE");
                 app.Check("checkBox_peel");
                 app.Click("button_Test_area_set");
-                Assert.Equal("SIZE 80 mm ,  80 mm\nBLINE  2 mm , 0 mm\nCLS\nSET PEEL ON", printer.Text());
+                Assert.Equal("SIZE 80 mm ,  80 mm\nBLINE  2 mm , 0 mm\nCLS\nSET PEEL ON\n", printer.Text());
             }
         }
 
@@ -144,6 +144,7 @@ namespace PTtestDemo.Tests
             using (StubPrinter printer = new StubPrinter())
             using (App app = new App())
             {
+                app.Click("button26_1");
                 app.File = App.MadeBitmap();
                 app.Click("button25_1");
                 Assert.Equal(10, app.Get<PictureBox>("tspl_pictureBox").Image.Width);
@@ -163,7 +164,7 @@ namespace PTtestDemo.Tests
         [InlineData("button_test_speed", "comboBox_speed_select=9", "53 50 45 45 44 20 31 30 0A")]
         [InlineData("button_test_speed", "comboBox_speed_select=2", "53 50 45 45 44 20 33 0A")]
         [InlineData("button_test_density", "comboBox_density_select=14", "44 45 4E 53 49 54 59 20 31 35 0A")]
-        [InlineData("button_test_density", "comboBox_density_select=2", "44 45 4E 53 49 54 59 20 33 00 0A")]
+        [InlineData("button_test_density", "comboBox_density_select=2", "44 45 4E 53 49 54 59 20 33 0A")]
         [InlineData("button_beer_test", "", "42 45 45 50 0A")]
         [InlineData("button_selftest", "", "53 45 4C 46 54 45 53 54 0D 0A")]
         [InlineData("button22_2", "", "53 45 4C 46 54 45 53 54 0A")]
@@ -205,6 +206,7 @@ namespace PTtestDemo.Tests
                 }
                 app.Click(button);
                 Assert.Equal(expected, string.Join(" ", printer.Bytes().Select(b => b.ToString("X2"))));
+                Assert.Null(app.Get<System.Net.Sockets.Socket>("lanSocket"));
             }
         }
 
@@ -233,7 +235,7 @@ namespace PTtestDemo.Tests
             {
                 app.File = App.TempFile(Encoding.UTF8.GetBytes("AB\nCD\n"));
                 app.Click("button_openfile1");
-                Assert.Equal("ABCD", app.Get<TextBox>("textBox_sendtxt").Text);
+                Assert.Equal("AB\r\nCD\r\n", app.Get<TextBox>("textBox_sendtxt").Text);
                 Assert.Equal(app.File, app.Get<Label>("label98").Text);
                 Assert.Equal("文件名：" + Path.GetFileName(app.File), app.Get<Label>("label_filename1").Text);
                 app.Click("button28_1");
@@ -248,7 +250,7 @@ namespace PTtestDemo.Tests
             {
                 app.File = App.TempFile(Encoding.UTF8.GetBytes("12\n34\n"));
                 app.Click("button_open_file");
-                Assert.Equal("1234", app.Get<TextBox>("textBox_input").Text);
+                Assert.Equal("12\r\n34\r\n", app.Get<TextBox>("textBox_input").Text);
                 Assert.Equal("文件名：" + Path.GetFileName(app.File), app.Get<Label>("filename").Text);
             }
         }

@@ -189,6 +189,7 @@ namespace PTtestDemo.Tests
         [InlineData("textBox26_pin", "12a4", "button47_1", "请输入4位数字")]
         [InlineData("textBox_PID", "04B", "button45", "PID请输入4位数字")]
         [InlineData("textBox25_VID", "02020", "button45", "VID请输入4位数字")]
+        [InlineData("textBox_PrintLogos", "256", "button22_3", "The vaule cannot over 254.")]
         public void SettingsRefuseBadEntries(string box, string text, string button, string message)
         {
             using (LanPrinter printer = new LanPrinter())

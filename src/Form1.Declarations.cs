@@ -24,9 +24,9 @@ namespace PTtestDemo
         /// interface.
         /// </summary>
         static Guid GUID_DEVINTERFACE_USBPRINT = new Guid("28D78FAD-5A12-11D1-AE5B-0000F803A8C2");
-        static string filewayy = "";
+        static string sendFilePath = "";
         static string inputtextvalue = "";  //输入框输入的数据
-        static int printcont1 = 0;
+        static int printCount = 0;
         /// <summary>
         /// State for one asynchronous socket receive: data arrives into Buffer in chunks of up to
         /// 4096 bytes, is appended to Stream, and ReceiveDone is set once the receive is finished.

@@ -255,12 +255,12 @@ namespace PTtestDemo
             return bytes;
         }
 
-        private void RecAppendtspl(string text)
+        private void TimedSendAppend(string text)
         {
             textBox_sendtxt.AppendText(text);
         }
 
-        private void SendAppendd(string text)
+        private void SendAppend(string text)
         {
             textBox_input.AppendText(text);
         }

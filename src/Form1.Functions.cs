@@ -484,7 +484,7 @@ namespace PTtestDemo
         /// <summary>
         /// The first branch, for button_open_file, loads the file line by line into the send box,
         /// dropping the line breaks. The second branch, for button_openfile, records the path in
-        /// filewayy for button_send_file_Click and sets SelectBinFile.
+        /// sendFilePath for button_send_file_Click and sets SelectBinFile.
         /// </summary>
         private void button_open_file_Click(object sender, EventArgs e)
         {
@@ -524,7 +524,7 @@ namespace PTtestDemo
                     string file = openFileDialog.FileName;
                     StreamReader sr = new StreamReader(file);
                     label_filepath.Text = "文件路径:" + file;
-                    filewayy = file;
+                    sendFilePath = file;
                     sr.Close();
                     SelectBinFile = true;
                 }
@@ -539,9 +539,9 @@ namespace PTtestDemo
         {
             if (Connect_Printer())
             {
-                if (filewayy != "")
+                if (sendFilePath != "")
                 {
-                    SendData_Printer(ReadBinFile(filewayy));
+                    SendData_Printer(ReadBinFile(sendFilePath));
                 }
                 else
                 {
@@ -573,7 +573,7 @@ namespace PTtestDemo
                 textBox_input.Clear();
                 for (int i = 0; i < bytes.Length; i++)
                     str += bytes[i].ToString("X").PadLeft(2, '0') + " ";
-                SendAppendd(str);
+                SendAppend(str);
             }
             else
             {// 发送框中是16进制 转字符
@@ -583,7 +583,7 @@ namespace PTtestDemo
                     textBox_input.Clear();
                     string[] records = tmp.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     str = HexStrToStr(records, System.Text.Encoding.Default);
-                    SendAppendd(str);
+                    SendAppend(str);
                 }
                 catch
                 {

@@ -170,20 +170,20 @@ namespace PTtestDemo
             }
             timer1.Enabled = true;
             timer1.Interval = System.Convert.ToInt32(textBox_dinshi.Text);
-            printcont1 = System.Convert.ToInt32(textBox_count1.Text);
+            printCount = System.Convert.ToInt32(textBox_count1.Text);
             timer1.Start();
 
         }
 
         /// <summary>
-        /// printcont1 holds the copies still owed plus one. Example with a count of 3: the click
+        /// printCount holds the copies still owed plus one. Example with a count of 3: the click
         /// sends copy 1, the first tick sends copy 2 (3 becomes 2), the next tick sends copy 3 (2
         /// becomes 1), and then the timer is disabled. A count of 1 or less stops after the single
         /// send from the click.
         /// </summary>
         private void timer1_Tick_1(object sender, EventArgs e)
         {
-            if (printcont1 > 1)
+            if (printCount > 1)
             {
                 if (Connect_Printer())
                 {
@@ -191,7 +191,7 @@ namespace PTtestDemo
                     SendData_Printer(usbsend);
                     Close_Printer();
                 }
-                printcont1 = printcont1 - 1;
+                printCount = printCount - 1;
                 // Stopping and starting the timer resets its countdown, so the next send waits a
                 // full interval.
                 timer1.Stop();
@@ -199,7 +199,7 @@ namespace PTtestDemo
             }
             // This is checked after the decrement, so the tick that brings the count down to 1
             // also turns the timer off.
-            if (printcont1 == 1) { timer1.Enabled = false; }
+            if (printCount == 1) { timer1.Enabled = false; }
         }
 
 
@@ -266,7 +266,7 @@ namespace PTtestDemo
                 textBox_sendtxt.Clear();
                 for (int i = 0; i < temp.Length; i++)
                     str += (temp[i].ToString("X").PadLeft(2, '0') + " ");
-                RecAppendtspl(str);
+                TimedSendAppend(str);
             }
             else
             {
@@ -278,7 +278,7 @@ namespace PTtestDemo
                     // empty tokens.
                     string[] ss = str1.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     str = HexStrToStr(ss, Encoding.Default);
-                    RecAppendtspl(str);
+                    TimedSendAppend(str);
                 }
                 catch
                 {

@@ -827,7 +827,7 @@ namespace PTtestDemo
         /// Decodes the TSPL status byte. 69 is handled as its own case, 65 plus 4, and is shown as
         /// lid open together with paper out.
         /// </summary>
-        public async Task USBReadThread1()
+        public async Task USBReadTsplState()
         {
             await Task.Run(() =>
             {
@@ -855,7 +855,7 @@ namespace PTtestDemo
         /// Decodes the ESC real-time status reply. The meaning of each value depends on which query
         /// was selected in comboBox_esc. Index 3 has no decoding and stays as it was.
         /// </summary>
-        public async Task USBReadThread2()
+        public async Task USBReadEscState()
         {
             await Task.Run(() =>
             {
@@ -907,12 +907,12 @@ namespace PTtestDemo
                 {
                     SendData_Printer(printer_state);
                 }
-                readIn = USBReadThread1();
+                readIn = USBReadTsplState();
                 if (Connect_Printer())
                 {
                     SendData_Printer(printer_state);
                 }
-                readIn = USBReadThread1();
+                readIn = USBReadTsplState();
             }
             else
             {
@@ -940,7 +940,7 @@ namespace PTtestDemo
                             break;
                     }
                 }
-                readIn = USBReadThread2();
+                readIn = USBReadEscState();
                 if (Connect_Printer())
                 {
                     switch (comboBox_esc.SelectedIndex)
@@ -959,7 +959,7 @@ namespace PTtestDemo
                             break;
                     }
                 }
-                readIn = USBReadThread2();
+                readIn = USBReadEscState();
             }
         }
 

@@ -451,9 +451,9 @@ namespace PTtestDemo
         {
             if (Connect_Printer())
             {
-                byte[] tspl_esc_temp2 = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
+                byte[] tspl_mode_cmd = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
                                                                                                         //发送指令设置TSPL模式
-                SendData_Printer(tspl_esc_temp2);
+                SendData_Printer(tspl_mode_cmd);
                 Close_Printer();
             }
         }
@@ -467,18 +467,18 @@ namespace PTtestDemo
         /// </summary>
         private void button_mode_tspl_esc_Click(object sender, EventArgs e)
         {
-            byte[] temp4 = new byte[] //进入命令
+            byte[] esc_mode_cmd = new byte[] //进入命令
             {0x53, 0x45, 0x54, 0x20, 0x50, 0x52, 0x49, 0x4E, 0x54, 0x45, 0x52, 0x5F, 0x4D, 0x4F, 0x44, 0x45, 0x20, 0x45,
  0x53, 0x43, 0x0D, 0x0A}; //ESC模式指令
 
-            byte[] tspl_esc_temp2 = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
+            byte[] tspl_mode_cmd = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
                                                                                                     //发送指令设置tspl模式
 
             if (Connect_Printer())
             {
                 if (comboBox1_demo.SelectedIndex == 0)
                 {
-                    SendData_Printer(temp4);
+                    SendData_Printer(esc_mode_cmd);
                     Close_Printer();
 
                     show_groupbox(groupBox_basicfunction, 119, 199);
@@ -492,7 +492,7 @@ namespace PTtestDemo
                 }
                 if (comboBox1_demo.SelectedIndex == 1)
                 {
-                    SendData_Printer(tspl_esc_temp2);
+                    SendData_Printer(tspl_mode_cmd);
                     Close_Printer();
 
                     show_groupbox(tspl_basic_set, 119, 199);
@@ -656,11 +656,11 @@ namespace PTtestDemo
                 }
                 else
                 {
-                    byte[] Pid_Vid = HexStrToByte(textBox_PID.Text);
-                    byte[] Pid_Vid2 = HexStrToByte(textBox25_VID.Text);
+                    byte[] pid_bytes = HexStrToByte(textBox_PID.Text);
+                    byte[] vid_bytes = HexStrToByte(textBox25_VID.Text);
                     SendData_Printer(temp4);
-                    SendData_Printer(Pid_Vid);
-                    SendData_Printer(Pid_Vid2);
+                    SendData_Printer(pid_bytes);
+                    SendData_Printer(vid_bytes);
                     Close_Printer(true);
                 }
 
@@ -757,11 +757,11 @@ namespace PTtestDemo
         /// </summary>
         private void button50_Click_1(object sender, EventArgs e)
         {
-            byte[] tspl_esc_temp3 = new byte[] //进入命令
+            byte[] esc_mode_cmd = new byte[] //进入命令
             {0x53, 0x45, 0x54, 0x20, 0x50, 0x52, 0x49, 0x4E, 0x54, 0x45, 0x52, 0x5F, 0x4D, 0x4F, 0x44, 0x45, 0x20, 0x45,
  0x53, 0x43, 0x0D, 0x0A}; //ESC模式指令
 
-            byte[] tspl_esc_temp2 = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
+            byte[] tspl_mode_cmd = new byte[] { 0x1f, 0x1b, 0x1f, 0xFC, 0x01, 0x02, 0x03, 0x33 };
                                                                                                     //发送指令设置tspl模式
 
             if (Connect_Printer())
@@ -769,7 +769,7 @@ namespace PTtestDemo
                 if (comboBox1_demoo.SelectedIndex == 0)
                 {
 
-                    SendData_Printer(tspl_esc_temp2);
+                    SendData_Printer(tspl_mode_cmd);
                     Close_Printer();
 
                     show_groupbox(tspl_basic_set, 119, 199);
@@ -781,7 +781,7 @@ namespace PTtestDemo
                 }
                 if (comboBox1_demoo.SelectedIndex == 1)
                 {
-                    SendData_Printer(tspl_esc_temp3);
+                    SendData_Printer(esc_mode_cmd);
                     Close_Printer();
 
                     show_groupbox(groupBox_basicfunction, 119, 199);

@@ -841,12 +841,11 @@ namespace PTtestDemo
             {
                 string filePath = ofd.FileName;
                 #region get_filename
-                string filename = System.IO.Path.GetFileName(filePath);
                 StreamReader sr = new StreamReader(filePath);
                 Bitmap bImage = new Bitmap(ofd.FileName);
                 tspl_pictureBox.Width = bImage.Width;
                 tspl_pictureBox.Height = bImage.Height;
-                tspl_pictureBox.Image = (Image)bImage;
+                tspl_pictureBox.Image = bImage;
                 byte[] bitmapdata = StreamToBytes(sr.BaseStream);
                 sr.Close();
                 // This header byte is read before the two signature bytes are checked, so the file
@@ -874,10 +873,7 @@ namespace PTtestDemo
                         byte[] senddata;
                         uint send_width = 0;
                         uint send_height = 0;
-                        byte[] fenpin = new byte[8] { 0x80, 0x40, 0x30, 0x10, 0x8, 0x4, 0x2, 0x1 };
-
                         byte[] fenpinbit = new byte[8] { 0x7f, 0xbf, 0xdf, 0xef, 0xf7, 0xfb, 0xfd, 0xfe };
-                        System.IO.Stream stream = new MemoryStream();
                         Image img = Image.FromFile(filePath);
                         send_width = (uint)img.Width;
                         send_height = (uint)img.Height;
@@ -895,45 +891,29 @@ namespace PTtestDemo
                         // Only pixels darker than the threshold clear their bit, so the padding
                         // columns and rows stay blank.
                         memset(senddata, 255, (int)((send_width * send_height) / 8));
-                        double USingleTotal = 0;
-                        double VSingleTotal = 0;
-                        double SingleTotal = 0;
-                        double TotalNum = (double)(img.Width * img.Height);
-                        byte[] bmpbuffer = new byte[(send_width * send_height) / 8];
-                        int ScaleCodeU;
-                        int ScaleCodeV;
-                        int ScaleCodeBit;
-                        byte UP;
-                        byte UOrigin;
-                        byte VP;
-                        byte VOrigin;
-                        byte Orign;
-                        byte P;
+                        double RSingleTotal = 0;
+                        double GSingleTotal = 0;
+                        double BSingleTotal = 0;
+                        double TotalNum = img.Width * img.Height;
+                        int ScaleCodeR;
+                        int ScaleCodeG;
+                        int ScaleCodeB;
                         #region 
                         // The first pass sums channel values over every real pixel, and the
                         // averages are taken over the same pixels in TotalNum.
                         for (int x = 0; x < img.Width; x++)
                         {
-                            int U = 0;
-                            int UOriginP = 0;
-                            int UOrigin1 = 0;
-                            int UOrigin2 = 0;
-                            int UOrigin3 = 0;
                             for (int j = 0; j < img.Height; j++)
                             {
                                 Color pixelU = bitImg.GetPixel(x, j);//第x列第j行的像素 
-                                int RU = pixelU.R;
-                                int GU = pixelU.R;
-                                int BU = pixelU.G;
-                                int EU = pixelU.B;
-                                USingleTotal += RU;
-                                VSingleTotal += BU;
-                                SingleTotal += EU;
+                                RSingleTotal += pixelU.R;
+                                GSingleTotal += pixelU.G;
+                                BSingleTotal += pixelU.B;
                             }
                         }
-                        ScaleCodeU = (int)(USingleTotal / TotalNum);
-                        ScaleCodeV = (int)(VSingleTotal / TotalNum);
-                        ScaleCodeBit = (int)(SingleTotal / TotalNum);
+                        ScaleCodeR = (int)(RSingleTotal / TotalNum);
+                        ScaleCodeG = (int)(GSingleTotal / TotalNum);
+                        ScaleCodeB = (int)(BSingleTotal / TotalNum);
                         #endregion
                         for (int y = 0; y < img.Height; y++)
                         {
@@ -943,7 +923,7 @@ namespace PTtestDemo
                                 // A pixel is dark when its weighted luminance (0.299, 0.587,
                                 // 0.114) falls below the same weighting applied to the averages,
                                 // so the threshold adapts to each image.
-                                if (((pixelUU.R * 0.299) + (pixelUU.G * 0.587) + (pixelUU.B * 0.114)) < ((ScaleCodeU * 0.299) + (ScaleCodeV * 0.587) + (ScaleCodeBit * 0.114)))
+                                if (((pixelUU.R * 0.299) + (pixelUU.G * 0.587) + (pixelUU.B * 0.114)) < ((ScaleCodeR * 0.299) + (ScaleCodeG * 0.587) + (ScaleCodeB * 0.114)))
                                     senddata[y * (send_width / 8) + x / 8] &= fenpinbit[x % 8];
                             }
 
@@ -1056,7 +1036,7 @@ namespace PTtestDemo
                         Bitmap bitmap = new Bitmap(openFileDialog1.FileName);
                         pictureBox_NVLogo.Width = bitmap.Width;
                         pictureBox_NVLogo.Height = bitmap.Height;
-                        pictureBox_NVLogo.Image = (Image)bitmap;
+                        pictureBox_NVLogo.Image = bitmap;
                         width = bitmap.Width;
                         height = bitmap.Height;
                         // Width is rounded up to a multiple of 8 and height is counted in 8-dot

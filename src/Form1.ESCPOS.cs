@@ -23,10 +23,6 @@ namespace PTtestDemo
         /// </summary>
         const string EncodingType = "GB2312";
         /// <summary>
-        /// Size of the send buffer.
-        /// </summary>
-        const int SendData_Count = 1024;
-        /// <summary>
         /// Raw TCP port of a network printer.
         /// </summary>
         const int LanPort = 9100;

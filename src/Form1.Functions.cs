@@ -411,7 +411,6 @@ namespace PTtestDemo
         private void button_end_count_Click(object sender, EventArgs e)
         {
             countNUM = 0;
-            string txtTestRsult = ipAddressControl1.Text;
             Is_Count = false;
             if (Is_ContinueTest)
             {
@@ -566,7 +565,6 @@ namespace PTtestDemo
         private void check_sendbox_hex_CheckedChanged(object sender, EventArgs e)
         {
             string str = "";
-            byte[] SendBuf = new byte[SendData_Count];
             if (check_sendbox_hex.Checked == true)
             { // 发送框中是 字符 转16进制
                 byte[] bytes = System.Text.Encoding.Default.GetBytes(textBox_input.Text);

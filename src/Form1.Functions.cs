@@ -482,7 +482,7 @@ namespace PTtestDemo
 
         /// <summary>
         /// The first branch, for button_open_file, loads the file line by line into the send box,
-        /// dropping the line breaks. The second branch, for button_openfile, records the path in
+        /// each line ending in CR LF. The second branch, for button_openfile, records the path in
         /// sendFilePath for button_send_file_Click and sets SelectBinFile.
         /// </summary>
         private void button_open_file_Click(object sender, EventArgs e)

@@ -451,27 +451,27 @@ namespace PTtestDemo
         /// </summary>
         private void button_dip_set_Click(object sender, EventArgs e)
         {
-            double number0;
+            double dip_value;
             byte[] sendbox = new byte[] { 0x1f,0x1b,0x1f, 0xA1,0x10,0x11,0x12,0x13,0x14,0x15,0x00 };
-            number0 =21;
+            dip_value =21;
 
-            if (ck_beer.Checked) number0 -= Math.Pow(2, 0);
-            if (ck_cut.Checked) number0 += Math.Pow(2, 1);
-            if (ck_ribbon_.Checked) number0 -= Math.Pow(2, 2);
-            if (ck_sensor.Checked) number0 += Math.Pow(2, 3);
-            if (ck_power_on_correct.Checked) number0 -= Math.Pow(2, 4);
-            if (ck_miandan.Checked) number0 += Math.Pow(2, 5);
+            if (ck_beer.Checked) dip_value -= Math.Pow(2, 0);
+            if (ck_cut.Checked) dip_value += Math.Pow(2, 1);
+            if (ck_ribbon_.Checked) dip_value -= Math.Pow(2, 2);
+            if (ck_sensor.Checked) dip_value += Math.Pow(2, 3);
+            if (ck_power_on_correct.Checked) dip_value -= Math.Pow(2, 4);
+            if (ck_miandan.Checked) dip_value += Math.Pow(2, 5);
             // Bits 6 and 7 together select the baud rate. 38400 sets bit 6, 19200 sets bit 7,
             // 115200 sets both, and none of them leaves both clear.
-            if (radioButton_38400.Checked) number0 += Math.Pow(2, 6);
-            if (radioButton_19200.Checked) number0 += Math.Pow(2, 7);
+            if (radioButton_38400.Checked) dip_value += Math.Pow(2, 6);
+            if (radioButton_19200.Checked) dip_value += Math.Pow(2, 7);
             if (radioButton_115200.Checked)
             {
-                number0 += Math.Pow(2, 6);
-                number0 += Math.Pow(2, 7);
+                dip_value += Math.Pow(2, 6);
+                dip_value += Math.Pow(2, 7);
             }
             // The sum stays between 0 and 255, so the cast to byte never wraps.
-            sendbox[10] = (byte)number0;
+            sendbox[10] = (byte)dip_value;
             if (Connect_Printer())
             {
                 SendData_Printer(sendbox);
@@ -902,10 +902,10 @@ namespace PTtestDemo
                         {
                             for (int j = 0; j < img.Height; j++)
                             {
-                                Color pixelU = bitImg.GetPixel(x, j);//第x列第j行的像素 
-                                RSingleTotal += pixelU.R;
-                                GSingleTotal += pixelU.G;
-                                BSingleTotal += pixelU.B;
+                                Color pixel = bitImg.GetPixel(x, j);//第x列第j行的像素 
+                                RSingleTotal += pixel.R;
+                                GSingleTotal += pixel.G;
+                                BSingleTotal += pixel.B;
                             }
                         }
                         ScaleCodeR = (int)(RSingleTotal / TotalNum);
@@ -916,11 +916,11 @@ namespace PTtestDemo
                         {
                             for (int x = 0; x < img.Width; x++)
                             {
-                                Color pixelUU = bitImg.GetPixel(x, y);//第x列第y行的像素 
+                                Color pixel = bitImg.GetPixel(x, y);//第x列第y行的像素 
                                 // A pixel is dark when its weighted luminance (0.299, 0.587,
                                 // 0.114) falls below the same weighting applied to the averages,
                                 // so the threshold adapts to each image.
-                                if (((pixelUU.R * 0.299) + (pixelUU.G * 0.587) + (pixelUU.B * 0.114)) < ((ScaleCodeR * 0.299) + (ScaleCodeG * 0.587) + (ScaleCodeB * 0.114)))
+                                if (((pixel.R * 0.299) + (pixel.G * 0.587) + (pixel.B * 0.114)) < ((ScaleCodeR * 0.299) + (ScaleCodeG * 0.587) + (ScaleCodeB * 0.114)))
                                     senddata[y * (send_width / 8) + x / 8] &= fenpinbit[x % 8];
                             }
 
